@@ -1,0 +1,79 @@
+using System;
+using System.IO;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
+
+namespace UpdatesCommon
+{
+    public static class ExtensionsIO
+    {
+        static string[] ignoremasks = new string[] {
+            "*.deleted",
+            "instanceguid.config",
+            "website.sfx.exe",
+            "superscript_*"
+        };
+
+        static public bool Fits(string filename, string mask)
+        {
+            // Unanchored, so a mask matches anywhere: "*.deleted" becomes ".*\.deleted" and also
+            // hits "a.deleted.bak". Lowercasing both sides makes it case-insensitive.
+            string pattern = Regex.Escape(mask).Replace(@"\*", ".*").Replace(@"\?", ".");
+            return Regex.IsMatch(filename.ToLower(), pattern.ToLower());
+        }
+
+        static public bool IsIgnored(FileInfo fi)
+        {
+            foreach (string mask in ignoremasks)
+            {
+                if (Fits(fi.Name, mask))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
+        /// Masks filter file names only, never folders. A missing folder yields nothing, and files
+        /// are read lazily while iterating.
+        /// </summary>
+        static public IEnumerable<FileInfo> GetFiles(this DirectoryInfo dirInfo, bool Recursive)
+        {
+            if (dirInfo.Exists)
+            {
+                var files = dirInfo.GetFiles();
+                foreach (var file in files)
+                {
+                    if (!IsIgnored(file))
+                    {
+                        yield return file;
+                    }
+                }
+                if (Recursive)
+                {
+                    var dirs = dirInfo.GetDirectories();
+                    foreach (var dir in dirs)
+                    {
+                        foreach (var file in dir.GetFiles(Recursive))
+                        {
+                            if (!IsIgnored(file))
+                            {
+                                yield return file;
+                            }
+                        }
+                    }
+                }
+            }
+        }
+
+        static public string GetRelativePath(this FileInfo file, DirectoryInfo baseDir)
+        {
+            // Base "C:\site", file "C:\site\img\a.png" gives "img\a.png"; every occurrence of the
+            // base path is removed, not only the prefix.
+            string res = file.FullName.Replace(baseDir.FullName, "");
+            res = res.TrimStart(new char[] { '\\' });
+            return res;
+        }
+    }
+}
