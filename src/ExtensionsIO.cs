@@ -69,10 +69,10 @@ namespace UpdatesCommon
 
         static public string GetRelativePath(this FileInfo file, DirectoryInfo baseDir)
         {
-            // Base "C:\site", file "C:\site\img\a.png" gives "img\a.png"; every occurrence of the
-            // base path is removed, not only the prefix.
-            string res = file.FullName.Replace(baseDir.FullName, "");
-            res = res.TrimStart(new char[] { '\\' });
+            // Base "C:\site", file "C:\site\img\a.png" gives "img\a.png": what follows the base
+            // path, with the leading separator ('\' or this platform's) trimmed.
+            string res = file.FullName.Substring(baseDir.FullName.Length);
+            res = res.TrimStart(new char[] { '\\', Path.DirectorySeparatorChar });
             return res;
         }
     }
