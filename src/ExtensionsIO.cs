@@ -16,10 +16,10 @@ namespace UpdatesCommon
 
         static public bool Fits(string filename, string mask)
         {
-            // Unanchored, so a mask matches anywhere: "*.deleted" becomes ".*\.deleted" and also
-            // hits "a.deleted.bak". Lowercasing both sides makes it case-insensitive.
+            // Anchored, so a mask fits the whole name: "*.deleted" becomes "^.*\.deleted$" and
+            // misses "a.deleted.bak". Lowercasing both sides makes it case-insensitive.
             string pattern = Regex.Escape(mask).Replace(@"\*", ".*").Replace(@"\?", ".");
-            return Regex.IsMatch(filename.ToLower(), pattern.ToLower());
+            return Regex.IsMatch(filename.ToLower(), "^" + pattern.ToLower() + "$");
         }
 
         static public bool IsIgnored(FileInfo fi)
