@@ -16,10 +16,10 @@ namespace UpdatesCommon
 
         static public bool Fits(string filename, string mask)
         {
-            // Anchored, so a mask fits the whole name: "*.deleted" becomes "^.*\.deleted$" and
+            // Anchored, so a mask fits the whole name: "*.deleted" becomes "^.*\.deleted\z" and
             // misses "a.deleted.bak". Lowercasing both sides makes it case-insensitive.
             string pattern = Regex.Escape(mask).Replace(@"\*", ".*").Replace(@"\?", ".");
-            return Regex.IsMatch(filename.ToLower(), "^" + pattern.ToLower() + "$");
+            return Regex.IsMatch(filename.ToLower(), "^" + pattern.ToLower() + @"\z");
         }
 
         static public bool IsIgnored(FileInfo fi)

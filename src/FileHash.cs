@@ -14,7 +14,7 @@ namespace UpdatesCommon
         public string CalcHash(DirectoryInfo di)
         {
             string filepath = Path.Combine(di.FullName, Name);
-            MD5 md5 = MD5.Create();
+            using MD5 md5 = MD5.Create();
             // Open or read failures are rethrown unchanged, so one unreadable file stops the whole
             // scan.
             try
