@@ -16,8 +16,7 @@ namespace UpdatesCommon
         {
             get 
             {
-                FileHash file = Find(delegate(FileHash f) { return f.Name == filePath; });
-                return file;
+                return Find(delegate(FileHash f) { return f.Name == filePath; });
             }
         }
 
